@@ -1,0 +1,139 @@
+// The host program that does the engine's part: it loads the arena, runs the frames (1/60 s
+// each), takes one typed command a line from standard input and prints the screen on "show".
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
+
+namespace Host {
+
+    public partial class Session {
+        public bool quit;
+
+        public Session() {
+            Application.quitting += () => quit = true;
+            Input.ReleaseAll();
+            Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+            SceneManager.AddScene("arena", Arena.Build);
+            SceneManager.LoadScene("arena");
+            PlayerLoop.LoadPendingScene();
+        }
+
+        public static int Main() {
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            Session session = new Session();
+            string line;
+            while (!session.quit && (line = Console.ReadLine()) != null) {
+                string output = session.Run(line);
+                if (output.Length > 0) Console.WriteLine(output);
+            }
+            return 0;
+        }
+
+        public void Frames(int count) { for (int i = 0; i < count && !quit; i++) PlayerLoop.Frame(); }
+
+        // Runs one command, then one frame (wait runs as many as its seconds take); show runs none.
+        public string Run(string line) {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return "";
+            string verb = words[0], rest = string.Join(" ", words.Skip(1));
+            string output = "";
+            switch (verb) {
+                case "show": return Show();
+                case "wait": Frames((int)Math.Round(float.Parse(rest, CultureInfo.InvariantCulture) / PlayerLoop.step)); return "";
+                case "hold": Input.Hold(rest); break;
+                case "release": Input.Release(rest); break;
+                case "press": Input.Press(rest); break;
+                case "mouse": Input.mousePosition = new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), 0f); break;
+                case "click": case "hover": case "leave": case "rightclick": case "drag": case "set": output = Point(verb, words.Skip(1).ToList()); break;
+                default: output = "unknown command: " + verb; break;
+            }
+            Frames(1);
+            return output;
+        }
+
+        static PointerEventData Pointer(PointerEventData.InputButton button) { return new PointerEventData { button = button }; }
+
+        // A UI control takes the pointer only when it and every CanvasGroup above it let it.
+        static bool Reachable(GameObject go) {
+            for (Transform t = go.transform; t != null; t = t.parent) {
+                CanvasGroup group = t.GetComponent<CanvasGroup>();
+                if (group != null && (!group.blocksRaycasts || !group.interactable)) return false;
+            }
+            Selectable selectable = go.GetComponent<Selectable>();
+            return selectable == null || selectable.interactable;
+        }
+
+        static DragScript Slot(List<string> words) {
+            InventoryHandler inventory = GameObject.Find("InventoryHandler").GetComponent<InventoryHandler>();
+            string kind = words[0];
+            words.RemoveAt(0);
+            if (kind == "anvil") return inventory.laktaPanel;
+            int index = int.Parse(words[0]);
+            words.RemoveAt(0);
+            return kind == "equip" ? inventory.equipPanels[index] : kind == "bag" ? inventory.inventoryPanels[index] : null;
+        }
+
+        string Point(string verb, List<string> words) {
+            Stats stats = GameObject.Find("player").GetComponent<Stats>();
+            if (words.Count > 0 && (words[0] == "equip" || words[0] == "bag" || words[0] == "anvil")) {
+                bool anvil = words.Contains("anvil");
+                if (!stats.inventoryOpened || (anvil && !stats.inShop)) return "the inventory is not open";
+                DragScript slot = Slot(words);
+                if (verb == "rightclick") slot.OnPointerClick(Pointer(PointerEventData.InputButton.Right));
+                if (verb == "hover") slot.OnPointerEnter(Pointer(PointerEventData.InputButton.Left));
+                if (verb == "leave") slot.OnPointerExit(Pointer(PointerEventData.InputButton.Left));
+                if (verb == "drag") {
+                    DragScript target = Slot(words);
+                    PointerEventData left = Pointer(PointerEventData.InputButton.Left);
+                    slot.OnBeginDrag(left);
+                    slot.OnDrag(left);
+                    target.OnDrop(left);
+                    slot.OnEndDrag(left);
+                }
+                return "";
+            }
+            if (words.Count == 2 && words[0] == "stat") {
+                if (!stats.inventoryOpened) return "the inventory is not open";
+                StatsDrag line = GameObject.Find("UIHandler").GetComponent<UIHandler>().statsForm.GetComponentsInChildren<StatsDrag>()
+                    .FirstOrDefault(s => ((Stat)s.stat).ToString() == words[1]);
+                if (line == null) return "no stat line " + words[1];
+                if (verb == "hover") line.OnPointerEnter(null);
+                else line.OnPointerExit(null);
+                return "";
+            }
+            string value = verb == "set" ? words.Last() : null;
+            string name = string.Join(" ", verb == "set" ? words.Take(words.Count - 1) : words);
+            GameObject go = GameObject.Find(name);
+            if (go == null) return "no " + name + " on the screen";
+            if (go.transform is RectTransform && !Reachable(go)) return name + " does not take the pointer now";
+            bool ui = go.transform is RectTransform;
+            if (verb == "hover") {
+                foreach (IPointerEnterHandler h in go.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(Pointer(PointerEventData.InputButton.Left));
+                if (!ui) go.SendMessage("OnMouseEnter");
+            } else if (verb == "leave") {
+                foreach (IPointerExitHandler h in go.GetComponents<IPointerExitHandler>()) h.OnPointerExit(Pointer(PointerEventData.InputButton.Left));
+                if (!ui) go.SendMessage("OnMouseExit");
+            } else if (verb == "set") {
+                float v = float.Parse(value, CultureInfo.InvariantCulture);
+                if (go.GetComponent<Slider>() != null) go.GetComponent<Slider>().value = v;
+                else if (go.GetComponent<Scrollbar>() != null) go.GetComponent<Scrollbar>().value = v;
+                else return name + " is not a slider";
+            } else if (verb == "click") {
+                if (go.GetComponent<Button>() != null) go.GetComponent<Button>().onClick.Invoke();
+                if (go.GetComponent<Toggle>() != null) go.GetComponent<Toggle>().isOn = !go.GetComponent<Toggle>().isOn;
+                foreach (IPointerClickHandler h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(Pointer(PointerEventData.InputButton.Left));
+                if (!ui) go.SendMessage("OnMouseDown");
+            } else return "cannot " + verb + " " + name;
+            return "";
+        }
+
+    }
+}
