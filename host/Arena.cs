@@ -103,9 +103,9 @@ namespace Host {
             Obj("UICamera", null, typeof(Camera), typeof(Grayscale)).GetComponent<Grayscale>().enabled = false;
 
             GameObject terrain = Obj("Terrain", null, typeof(Terrain));
-            terrain.transform.position = new Vector3(-50f, 0f, -50f);
-            terrain.GetComponent<Terrain>().terrainData = new TerrainData { size = new Vector3(100f, 20f, 100f) };
-            Collider<BoxCollider>(terrain, new Vector3(50f, -0.5f, 50f), false, Ground).size = new Vector3(100f, 1f, 100f);
+            terrain.transform.position = new Vector3(-150f, 0f, -150f);
+            terrain.GetComponent<Terrain>().terrainData = new TerrainData { size = new Vector3(300f, 20f, 300f) };
+            Collider<BoxCollider>(terrain, new Vector3(150f, -0.5f, 150f), false, Ground).size = new Vector3(300f, 1f, 300f);
             Obj("oneRing", null);
 
             // Sounds.
@@ -187,6 +187,7 @@ namespace Host {
 
             // Enemies.
             GameObject healthBar = Ui("HealthBar", prefabs, typeof(Scrollbar), typeof(EnemyHealthBar));
+            healthBar.GetComponent<Scrollbar>().size = 1f;
             Ui("Damage", healthBar.transform, typeof(Animator), typeof(Text), typeof(Outline));
             Ui("Handle", Ui("Sliding Area", healthBar.transform).transform, typeof(Image));
             Ui("Skull", healthBar.transform, typeof(Image)).SetActive(false);
@@ -225,6 +226,7 @@ namespace Host {
             Collider<SphereCollider>(Obj("Collector", player.transform, typeof(CollectorScript)), new Vector3(0f, 0.5f, 0f), true, 0).radius = 1f;
             PlayerControl playerControl = player.GetComponent<PlayerControl>();
             playerControl.rotationSpeed = 600f;
+            playerControl.acceleration = 40f;
             playerControl.missile = missile;
             playerControl.dashDust = dust;
             playerControl.rollDust = dust;

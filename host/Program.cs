@@ -18,6 +18,7 @@ namespace Host {
 
         public Session() {
             Application.quitting += () => quit = true;
+            Time.timeScale = 1f;
             Input.ReleaseAll();
             Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
             SceneManager.AddScene("arena", Arena.Build);

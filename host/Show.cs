@@ -62,6 +62,7 @@ namespace Host {
                 + ", cash " + stats.cash + ", slain " + stats.enemiesSlain + (stats.isDead ? ", DEAD" : ""));
             o.AppendLine("camera fov " + N(GameObject.Find("Main Camera").GetComponent<Camera>().fieldOfView) + ", shake " + N(ui.screenShakeVector.x) + " " + N(ui.screenShakeVector.y));
             o.AppendLine("bars: health " + N(ui.healthBar.barAmount) + ", stamina " + N(ui.staminaBar.barAmount) + ", xp " + N(ui.xpBar.barAmount)
+                + ", hurt edge " + N(GameObject.Find("HurtEdge").GetComponent<Image>().color.a)
                 + (stats.chargingPowerAttack ? ", power " + N(stats.powerChargeTimer / stats.powerChargeTime) : ""));
             Animator mouse = GameObject.Find("Control").GetComponent<Animator>();
             GameObject thanks = GameObject.Find("Canvas").transform.Find("ThankYouText").gameObject;
@@ -90,9 +91,10 @@ namespace Host {
             o.AppendLine("sounds: " + string.Join(", ", Object.FindObjectsOfType<AudioSource>(false).Where(a => a.isPlaying).Select(a => a.clip.name)));
             foreach (GameObject enemy in GameObject.FindGameObjectsWithTag("enemy")) {
                 MovingEnemy e = enemy.GetComponent<MovingEnemy>();
-                Text damage = e.healthbar.Find("Damage").GetComponent<Text>();
-                o.AppendLine("enemy " + enemy.name + " at " + V(enemy.transform.position) + ", health " + N(e.healthbar.GetComponent<Scrollbar>().size)
-                    + (damage.text != null ? ", last hit " + damage.text : "") + (enemy.GetComponent<BoxCollider>().enabled ? "" : ", dead"));
+                Text damage = e.healthbar == null ? null : e.healthbar.Find("Damage").GetComponent<Text>();
+                o.AppendLine("enemy " + enemy.name + " at " + V(enemy.transform.position)
+                    + (damage == null ? "" : ", health " + N(e.healthbar.GetComponent<Scrollbar>().size) + (damage.text != null ? ", last hit " + damage.text : ""))
+                    + (enemy.GetComponent<BoxCollider>().enabled ? "" : ", dead"));
             }
             foreach (GameObject coin in GameObject.FindGameObjectsWithTag("money"))
                 o.AppendLine("coin " + coin.GetComponent<CoinScript>().value + " at " + V(coin.transform.position));

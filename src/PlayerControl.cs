@@ -602,6 +602,8 @@ public class PlayerControl : MonoBehaviour {
 		}
 
 		if (invincible == false && stunned == false) {
+			invincible = true;
+			currentinvincibleDuration = 0f;
 
 			if (takesDamage) {
 				stats.currentHealth -= damage;

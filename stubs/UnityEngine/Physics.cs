@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's physics and navigation in a plain world: flat ground at y = 0,
-// every collider an axis-aligned box around its transform's position plus center, rays and sphere
+// every collider an axis-aligned box around its center placed by its transform (shapes do not
+// rotate), rays and sphere
 // casts against those boxes, trigger messages for overlapping boxes, rigid bodies that fall and
 // rest on the ground, and navigation agents that walk straight to their destination.
 using System;
@@ -25,14 +26,14 @@ namespace UnityEngine {
             get {
                 Vector3 scale = transform.lossyScale;
                 Vector3 half = HalfSize(new Vector3(Mathf.Abs(scale.x), Mathf.Abs(scale.y), Mathf.Abs(scale.z)));
-                return new Bounds(transform.position + Vector3.Scale(center, scale), half * 2f);
+                return new Bounds(transform.TransformPoint(center), half * 2f);
             }
         }
 
-        // The object whose rigid body or character controller carries this collider, if any.
+        // The object whose rigid body carries this collider, if any.
         internal GameObject Body() {
             for (Transform t = transform; t != null; t = t.parent)
-                if (t.GetComponent<Rigidbody>() != null || t.GetComponent<CharacterController>() != null) return t.gameObject;
+                if (t.GetComponent<Rigidbody>() != null) return t.gameObject;
             return null;
         }
     }
