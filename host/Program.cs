@@ -62,8 +62,10 @@ namespace Host {
 
         static PointerEventData Pointer(PointerEventData.InputButton button) { return new PointerEventData { button = button }; }
 
-        // A UI control takes the pointer only when it and every CanvasGroup above it let it.
+        // A UI control takes the pointer only when it is on the screen and every CanvasGroup above
+        // it lets it.
         static bool Reachable(GameObject go) {
+            if (!Shown(go.transform, GameObject.Find("player").GetComponent<Stats>())) return false;
             for (Transform t = go.transform; t != null; t = t.parent) {
                 CanvasGroup group = t.GetComponent<CanvasGroup>();
                 if (group != null && (!group.blocksRaycasts || !group.interactable)) return false;

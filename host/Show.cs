@@ -71,6 +71,8 @@ namespace Host {
                 stats.paused ? "pause menu" : null, GameObject.Find("Tut").GetComponent<CanvasGroup>().alpha > 0.5f ? "help" : null,
                 GameObject.Find("LevelUpBg").GetComponent<Animator>().GetBool("leveled") ? "level-up" : null, thanks.activeSelf ? "thank-you" : null,
                 GameObject.Find("UICamera").GetComponent<Grayscale>().enabled ? "grey" : null }.Where(s => s != null)));
+            WaveSpawner waves = Object.FindObjectsOfType<WaveSpawner>(false)[0];
+            o.AppendLine("wave " + waves.currentWave + ", bring-it " + (GameObject.Find("bringItButton").GetComponent<Button>().interactable ? "on" : "off"));
             o.AppendLine("cursor " + (Cursor.lastTexture == null ? "-" : Cursor.lastTexture.name) + " (state " + mouse.currentState + ")");
             o.AppendLine("stats: " + string.Join(", ", ui.statsForm.GetComponentsInChildren<StatsDrag>()
                 .Select(s => (Stat)s.stat + " " + s.transform.Find("Text").GetComponent<Text>().text)));
