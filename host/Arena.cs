@@ -225,8 +225,6 @@ namespace Host {
             arrowCollector.enabled = false;
             Collider<SphereCollider>(Obj("Collector", player.transform, typeof(CollectorScript)), new Vector3(0f, 0.5f, 0f), true, 0).radius = 1f;
             PlayerControl playerControl = player.GetComponent<PlayerControl>();
-            playerControl.rotationSpeed = 600f;
-            playerControl.acceleration = 40f;
             playerControl.missile = missile;
             playerControl.dashDust = dust;
             playerControl.rollDust = dust;

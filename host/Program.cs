@@ -49,14 +49,17 @@ namespace Host {
             switch (verb) {
                 case "show": return Show();
                 case "wait": Frames((int)Math.Round(float.Parse(rest, CultureInfo.InvariantCulture) / PlayerLoop.step)); return "";
-                case "hold": Input.Hold(rest); break;
+                case "hold": Input.Hold(words[1], words.Length > 2 ? float.Parse(words[2], CultureInfo.InvariantCulture) : 1f); break;
                 case "release": Input.Release(rest); break;
                 case "press": Input.Press(rest); break;
                 case "mouse": Input.mousePosition = new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), 0f); break;
                 case "click": case "hover": case "leave": case "rightclick": case "drag": case "set": output = Point(verb, words.Skip(1).ToList()); break;
                 default: output = "unknown command: " + verb; break;
             }
+            GameObject player = GameObject.Find("player");
             Frames(1);
+            // A reloaded arena gets its first frame too, as the engine starts a scene before drawing it.
+            if (player == null) Frames(1);
             return output;
         }
 

@@ -106,12 +106,21 @@ namespace UnityEngine {
 
     // Axes, buttons and keys by name as the host sets them; a press lasts one frame.
     public static class Input {
-        static HashSet<string> held = new HashSet<string>(), down = new HashSet<string>(), released = new HashSet<string>();
+        static Dictionary<string, float> held = new Dictionary<string, float>();
+        static HashSet<string> down = new HashSet<string>(), released = new HashSet<string>();
         public static Vector3 mousePosition;
 
-        public static void Hold(string name) { if (held.Add(name)) down.Add(name); }
+        public static void Hold(string name, float axisValue = 1f) {
+            if (!held.ContainsKey(name)) down.Add(name);
+            held[name] = axisValue;
+        }
+
         public static void Release(string name) { held.Remove(name); }
-        public static void Press(string name) { Hold(name); released.Add(name); }
+
+        public static void Press(string name) {
+            Hold(name);
+            released.Add(name);
+        }
 
         public static void ReleaseAll() {
             held.Clear();
@@ -125,10 +134,10 @@ namespace UnityEngine {
             released.Clear();
         }
 
-        public static float GetAxis(string axisName) { return held.Contains(axisName) ? 1f : 0f; }
-        public static bool GetButton(string buttonName) { return held.Contains(buttonName); }
+        public static float GetAxis(string axisName) { return held.TryGetValue(axisName, out float value) ? value : 0f; }
+        public static bool GetButton(string buttonName) { return held.ContainsKey(buttonName); }
         public static bool GetButtonDown(string buttonName) { return down.Contains(buttonName); }
-        public static bool GetKey(KeyCode key) { return held.Contains(key.ToString()); }
+        public static bool GetKey(KeyCode key) { return held.ContainsKey(key.ToString()); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key.ToString()); }
     }
 
