@@ -45,16 +45,12 @@ namespace UnityEngine {
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
         public void SetTrigger(string name) { parameters[name] = "trigger"; }
         public void ResetTrigger(string name) { parameters.Remove(name); }
         public bool IsTriggerSet(string name) { return parameters.ContainsKey(name) && parameters[name] as string == "trigger"; }
         public string currentState { get { return current; } }
 
-        public void Play(string stateName) { Play(stateName, 0, 0f); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
         public void Play(string stateName, int layer, float normalizedTime) { Enter(stateName); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { stateName = current }; }
@@ -95,7 +91,6 @@ namespace UnityEngine {
         }
 
         public bool isPlaying { get { return playing != null; } }
-        public string playingClip { get { return playing; } }
         public bool Play() { return Play(clip); }
 
         public bool Play(string animation) {

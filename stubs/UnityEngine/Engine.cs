@@ -102,7 +102,7 @@ namespace UnityEngine {
         public static float timeScale = 1f;
     }
 
-    public enum KeyCode { None, Alpha1, Alpha2, Alpha3, Alpha4, F1 }
+    public enum KeyCode { Alpha1, Alpha2, Alpha3, Alpha4, F1 }
 
     // Axes, buttons and keys by name as the host sets them; a press lasts one frame.
     public static class Input {
@@ -149,14 +149,9 @@ namespace UnityEngine {
         public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Exception }
 
     public static class Debug {
-        public static void Log(object message) {
-            Console.WriteLine(message);
-            Application.Report(message.ToString(), string.Empty, LogType.Log);
-        }
-
         public static void LogException(Exception exception) {
             Console.Error.WriteLine(exception);
             Application.Report(exception.GetType().Name + ": " + exception.Message, exception.StackTrace, LogType.Exception);
@@ -180,13 +175,11 @@ namespace UnityEngine {
 
     public static class QualitySettings {
         public static int antiAliasing;
-        static int level;
 
-        public static int GetQualityLevel() { return level; }
-        public static void SetQualityLevel(int index) { level = index; }
+        public static int GetQualityLevel() { return 0; }
     }
 
-    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorMode { Auto }
 
     public static class Cursor {
         public static Texture2D lastTexture;

@@ -12,7 +12,6 @@ namespace UnityEngine {
         public Vector3 point;
         public float distance;
         public Collider collider;
-        public Transform transform { get { return collider.transform; } }
     }
 
     public class Collider : Component {
@@ -210,7 +209,6 @@ namespace UnityEngine {
 
         public float remainingDistance { get { return hasDestination ? Vector3.Distance(transform.position, target) : 0f; } }
         public void Stop() { stopped = true; }
-        public void Resume() { stopped = false; }
         public void Move(Vector3 offset) { transform.position += new Vector3(offset.x, 0f, offset.z); }
         internal override void EnabledChanged() { if (enabled) stopped = false; }
 

@@ -64,7 +64,6 @@ namespace UnityEngine {
         Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
         public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
-        public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out Color c) ? c : Color.clear; }
     }
 
     public class Mesh : Object {
@@ -80,7 +79,7 @@ namespace UnityEngine {
 
     public class Texture : Object { }
 
-    public enum TextureFormat { RGB24, ARGB32 }
+    public enum TextureFormat { RGB24 }
 
     public class Texture2D : Texture {
         public int width, height;

@@ -35,7 +35,7 @@ namespace UnityEngine.EventSystems {
     public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
 
     public class PointerEventData {
-        public enum InputButton { Left, Right, Middle }
+        public enum InputButton { Left, Right }
         public InputButton button;
     }
 
@@ -109,7 +109,7 @@ namespace UnityEngine.UI {
     }
 
     public struct RectOffset {
-        public int left, right, top, bottom;
+        public int left;
     }
 
     public class HorizontalLayoutGroup : UIBehaviour {
