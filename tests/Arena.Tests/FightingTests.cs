@@ -102,4 +102,36 @@ public class FightingTests : ArenaTest
         Assert.Contains("impact", sounds);
         Assert.Contains("lapas", sounds);
     }
+
+    [Fact]
+    public void AnEnemyArrowMeetingASwingTurnsAroundAsThePlayers()
+    {
+        Run("wait 0.2");
+        Transform arrow = (Transform)Object.Instantiate(Player.goblinRan.GetComponent<RangerEnemy>().missile, new Vector3(0f, 1f, 4f), Quaternion.LookRotation(Vector3.back));
+        Missile missile = arrow.GetComponent<Missile>();
+        missile.speed = 9f;
+        missile.timeLeft = 3f;
+
+        Run("press Fire", "wait 0.3");
+
+        Assert.True(missile.friendly);
+        float z = arrow.position.z;
+        Run("wait 0.1");
+
+        Assert.True(arrow.position.z > z);
+        Assert.Equal(40f, Stats.currentHealth);
+    }
+
+    [Fact]
+    public void ASwordPowerAttackSpendsStaminaAndLeavesAShockwave()
+    {
+        Run("wait 1", "press PowerFire", "wait 0.2");
+
+        Assert.Equal(50f, Stats.currentStamina, 0);
+        Assert.Single(Object.FindObjectsOfType<destroyOnEnd>(false));
+
+        Run("wait 1");
+
+        Assert.Empty(Object.FindObjectsOfType<destroyOnEnd>(false));
+    }
 }

@@ -93,13 +93,18 @@ public class MenuTests : ArenaTest
     }
 
     [Fact]
-    public void TheOptionsSetShakeFollowAndMusicVolume()
+    public void TheOptionsSetShakeFollowVolumesAndTimeScale()
     {
-        Run("press Pause", "click shakeToggle", "click followToggle", "set musicSlider 0.3");
+        Run("press Pause", "click shakeToggle", "click followToggle", "set musicSlider 0.3", "set sfxSlider 0.4", "set TimeScaleSlider 0.5");
 
         Assert.False(Settings.cameraShake);
         Assert.False(Settings.cameraFollowCursor);
         Assert.Equal(0.3f, Get<AudioHandler>("AudioHandler").musicVolume);
+        Assert.Equal(0.5f, Time.timeScale);
+
+        Run("click Nauda++");
+
+        Assert.Contains(Object.FindObjectsOfType<AudioSource>(false), a => a.isPlaying && a.volume == 0.4f);
     }
 
     [Fact]

@@ -102,4 +102,28 @@ public class WaveTests : ArenaTest
         Assert.DoesNotContain("TimeTillNextWave", Shown("texts:"));
         Assert.Equal("wave 10, bring-it off", Shown("wave"));
     }
+
+    [Fact]
+    public void ASlowAreaHalvesThePlayersSpeed()
+    {
+        Spawn<MovingEnemy>(Player.goblinRan, 0f, 1.5f);
+        Run("wait 0.2");
+
+        Assert.Equal(2.5f, Stats.currentMovementSpeed);
+    }
+
+    [Fact]
+    public void TheDebugKeysSpawnOnlyWithTheSpawnOption()
+    {
+        Run("press Alpha1", "press Alpha4");
+
+        Assert.Empty(GameObject.FindGameObjectsWithTag("enemy"));
+
+        Run("press Pause", "click spawnToggle", "press Pause", "press Alpha2", "press Alpha4");
+
+        GameObject[] enemies = GameObject.FindGameObjectsWithTag("enemy");
+        Assert.Equal(2, enemies.Length);
+        Assert.Contains(enemies, e => e.name.StartsWith("GoblinRanger"));
+        Assert.Contains(enemies, e => e.name.StartsWith("ZeltaVilks"));
+    }
 }
