@@ -19,11 +19,17 @@ public class InventoryTests : ArenaTest
         Assert.Equal(0, Inventory.inventoryPanels[4].itemInSlot.type);
         Assert.Equal("stats: health 50, stamina 70, damage 20, attackSpeed 1.67", Shown("stats:"));
         Assert.Contains("wieldCloth", Shown("sounds:"));
+        Transform player = Player.transform;
+        Assert.NotNull(player.Find("linu_krekls(Clone)"));
+        Assert.False(player.Find("body_torso(Clone)").GetComponentInChildren<SkinnedMeshRenderer>().enabled);
+        Assert.True(player.Find("body_head(Clone)").GetComponentInChildren<SkinnedMeshRenderer>().enabled);
+        Assert.Equal("Hand_L", Inventory.activeInstanceOfWeapon.parent.name);
 
         Run("rightclick equip 3");
 
         Assert.Equal("linu_krekls", Inventory.inventoryPanels[4].itemInSlot.name);
         Assert.Equal(40f, Stats.currentMaxHealth);
+        Assert.True(player.Find("body_torso(Clone)").GetComponentInChildren<SkinnedMeshRenderer>().enabled);
     }
 
     [Fact]
