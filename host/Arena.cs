@@ -10,7 +10,7 @@ using UnityStandardAssets.ImageEffects;
 namespace Host {
 
     public static class Arena {
-        public const int Ground = 8, PlayerLayer = 9, EnemyLayer = 10, Obstacle = 11, Weapon = 12;
+        const int Ground = 8, PlayerLayer = 9, EnemyLayer = 10, Obstacle = 11, Weapon = 12;
         static Transform prefabs;
 
         static GameObject Obj(string name, Transform parent, params Type[] components) {
