@@ -24,6 +24,7 @@ public class InventoryTests : ArenaTest
         Assert.False(player.Find("body_torso(Clone)").GetComponentInChildren<SkinnedMeshRenderer>().enabled);
         Assert.True(player.Find("body_head(Clone)").GetComponentInChildren<SkinnedMeshRenderer>().enabled);
         Assert.Equal("Hand_L", Inventory.activeInstanceOfWeapon.parent.name);
+        Assert.True(Stats.inputDisabled);
 
         Run("rightclick equip 3");
 

@@ -61,6 +61,7 @@ public class MovingTests : ArenaTest
         Run("mouse 1920 540", "wait 3");
 
         Assert.True(Player.transform.forward.x > 0.8f);
+        Assert.True(Get<Camera>("Main Camera").transform.position.x > Player.transform.position.x + 0.3f);
 
         Run("mouse 960 1080", "wait 3");
 

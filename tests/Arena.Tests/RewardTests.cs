@@ -72,6 +72,7 @@ public class RewardTests : ArenaTest
         Run("wait 0.2");
 
         Assert.Equal(2, Stats.charLevel);
+        Assert.Same(Player.transform, Assert.Single(Object.FindObjectsOfType<FollowPosition>(false)).target);
         Assert.Contains("level-up", Shown("open:"));
         string texts = Shown("texts:");
         Assert.Contains("levelUpText: Level up!", texts);

@@ -62,6 +62,21 @@ public class WaveTests : ArenaTest
     }
 
     [Fact]
+    public void AHitLeavesThePlayerInvincibleForAMoment()
+    {
+        Run("wait 0.2");
+        Player.Damage(10f);
+        Player.Damage(10f);
+
+        Assert.Equal(30f, Stats.currentHealth, 0);
+
+        Run("wait 0.4");
+        Player.Damage(10f);
+
+        Assert.InRange(Stats.currentHealth, 20f, 21f);
+    }
+
+    [Fact]
     public void ARangerInSightShootsAnArrowThatHurts()
     {
         Spawn<MovingEnemy>(Player.goblinRan, 0f, 8f);
