@@ -119,8 +119,8 @@ namespace Host {
             string name = string.Join(" ", verb == "set" ? words.Take(words.Count - 1) : words);
             GameObject go = GameObject.Find(name);
             if (go == null) return "no " + name + " on the screen";
-            if (go.transform is RectTransform && !Reachable(go)) return name + " does not take the pointer now";
             bool ui = go.transform is RectTransform;
+            if (ui && !Reachable(go)) return name + " does not take the pointer now";
             if (verb == "hover") {
                 foreach (IPointerEnterHandler h in go.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(Pointer(PointerEventData.InputButton.Left));
                 if (!ui) go.SendMessage("OnMouseEnter");
