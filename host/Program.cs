@@ -24,6 +24,8 @@ namespace Host {
             SceneManager.AddScene("arena", Arena.Build);
             SceneManager.LoadScene("arena");
             PlayerLoop.LoadPendingScene();
+            // The engine draws a scene's first frame before it takes any input.
+            PlayerLoop.Frame();
         }
 
         public static int Main() {
@@ -40,20 +42,34 @@ namespace Host {
 
         public void Frames(int count) { for (int i = 0; i < count && !quit; i++) PlayerLoop.Frame(); }
 
-        // Runs one command, then one frame (wait runs as many as its seconds take); show runs none.
+        // Runs one command, then one frame (wait runs as many as its seconds take); show and a line
+        // with a missing or unreadable argument run none.
         public string Run(string line) {
             string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) return "";
             string verb = words[0], rest = string.Join(" ", words.Skip(1));
-            string output = "";
+            string output = "", unread = "cannot read: " + string.Join(" ", words);
+            float x, y;
             switch (verb) {
                 case "show": return Show();
-                case "wait": Frames((int)Math.Round(float.Parse(rest, CultureInfo.InvariantCulture) / PlayerLoop.step)); return "";
-                case "hold": Input.Hold(words[1], words.Length > 2 ? float.Parse(words[2], CultureInfo.InvariantCulture) : 1f); break;
+                case "wait":
+                    if (!Number(rest, out x)) return unread;
+                    Frames((int)Math.Round(x / PlayerLoop.step));
+                    return "";
+                case "hold":
+                    if (words.Length < 2 || !Number(words.Length > 2 ? words[2] : "1", out x)) return unread;
+                    Input.Hold(words[1], x);
+                    break;
                 case "release": Input.Release(rest); break;
                 case "press": Input.Press(rest); break;
-                case "mouse": Input.mousePosition = new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), 0f); break;
-                case "click": case "hover": case "leave": case "rightclick": case "drag": case "set": output = Point(verb, words.Skip(1).ToList()); break;
+                case "mouse":
+                    if (words.Length < 3 || !Number(words[1], out x) || !Number(words[2], out y)) return unread;
+                    Input.mousePosition = new Vector3(x, y, 0f);
+                    break;
+                case "click": case "hover": case "leave": case "rightclick": case "drag": case "set":
+                    output = Point(verb, words.Skip(1).ToList());
+                    if (output == null) return unread;
+                    break;
                 default: output = "unknown command: " + verb; break;
             }
             GameObject player = GameObject.Find("player");
@@ -62,6 +78,8 @@ namespace Host {
             if (player == null) Frames(1);
             return output;
         }
+
+        static bool Number(string word, out float value) { return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value); }
 
         static PointerEventData Pointer(PointerEventData.InputButton button) { return new PointerEventData { button = button }; }
 
@@ -79,12 +97,15 @@ namespace Host {
 
         static DragScript Slot(List<string> words) {
             InventoryHandler inventory = GameObject.Find("InventoryHandler").GetComponent<InventoryHandler>();
+            if (words.Count == 0) return null;
             string kind = words[0];
             words.RemoveAt(0);
             if (kind == "anvil") return inventory.laktaPanel;
-            int index = int.Parse(words[0]);
+            DragScript[] panels = kind == "equip" ? inventory.equipPanels : kind == "bag" ? inventory.inventoryPanels : null;
+            int index;
+            if (panels == null || words.Count == 0 || !int.TryParse(words[0], out index) || index < 0 || index >= panels.Length) return null;
             words.RemoveAt(0);
-            return kind == "equip" ? inventory.equipPanels[index] : kind == "bag" ? inventory.inventoryPanels[index] : null;
+            return panels[index];
         }
 
         string Point(string verb, List<string> words) {
@@ -92,12 +113,12 @@ namespace Host {
             if (words.Count > 0 && (words[0] == "equip" || words[0] == "bag" || words[0] == "anvil")) {
                 bool anvil = words.Contains("anvil");
                 if (!stats.inventoryOpened || (anvil && !stats.inShop)) return "the inventory is not open";
-                DragScript slot = Slot(words);
+                DragScript slot = Slot(words), target = verb == "drag" ? Slot(words) : slot;
+                if (slot == null || target == null) return null;
                 if (verb == "rightclick") slot.OnPointerClick(Pointer(PointerEventData.InputButton.Right));
                 if (verb == "hover") slot.OnPointerEnter(Pointer(PointerEventData.InputButton.Left));
                 if (verb == "leave") slot.OnPointerExit(Pointer(PointerEventData.InputButton.Left));
                 if (verb == "drag") {
-                    DragScript target = Slot(words);
                     PointerEventData left = Pointer(PointerEventData.InputButton.Left);
                     slot.OnBeginDrag(left);
                     slot.OnDrag(left);
@@ -115,7 +136,7 @@ namespace Host {
                 else line.OnPointerExit(null);
                 return "";
             }
-            string value = verb == "set" ? words.Last() : null;
+            string value = verb == "set" ? words.LastOrDefault() : null;
             string name = string.Join(" ", verb == "set" ? words.Take(words.Count - 1) : words);
             GameObject go = GameObject.Find(name);
             if (go == null) return "no " + name + " on the screen";
@@ -128,7 +149,8 @@ namespace Host {
                 foreach (IPointerExitHandler h in go.GetComponents<IPointerExitHandler>()) h.OnPointerExit(Pointer(PointerEventData.InputButton.Left));
                 if (!ui) go.SendMessage("OnMouseExit");
             } else if (verb == "set") {
-                float v = float.Parse(value, CultureInfo.InvariantCulture);
+                float v;
+                if (!Number(value, out v)) return null;
                 if (go.GetComponent<Slider>() != null) go.GetComponent<Slider>().value = v;
                 else if (go.GetComponent<Scrollbar>() != null) go.GetComponent<Scrollbar>().value = v;
                 else return name + " is not a slider";

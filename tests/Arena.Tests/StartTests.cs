@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 public class StartTests : ArenaTest
@@ -22,5 +23,21 @@ public class StartTests : ArenaTest
         Run("wait 10");
 
         Assert.DoesNotContain("pressF1", game.Show());
+    }
+
+    [Fact]
+    public void TheFirstLineMeetsAStartedArenaAndAMistypedLineLeavesItRunning()
+    {
+        Assert.Equal("", game.Run("click bringItButton"));
+        Assert.Equal("cannot read: wait x", game.Run("wait x"));
+        Assert.Equal("cannot read: mouse 10", game.Run("mouse 10"));
+
+        Run("press Inventory", "wait 0.1");
+        Assert.Equal("cannot read: drag bag 0 shelf 2", game.Run("drag bag 0 shelf 2"));
+        Assert.Equal("cannot read: rightclick bag 9", game.Run("rightclick bag 9"));
+
+        Assert.Equal("wave 1, bring-it off", Shown("wave"));
+        Assert.Equal(2, game.Show().Split('\n').Count(line => line.StartsWith("enemy GoblinWarrior")));
+        Assert.Equal("bag: 0 linu_kapuce, 1 linu_cimdi, 2 linu_svarki, 3 pastalas, 4 linu_krekls, 5 -, 6 -, 7 brilles", Shown("bag:"));
     }
 }
