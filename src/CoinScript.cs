@@ -17,7 +17,7 @@ public class CoinScript : MonoBehaviour {
     public int value = 1;                                               // the value of this particular coin bag
     public float attractionDistance = 5;                                // the distance on which it gets attracted to the player
     public float deathTime = 30;                                        // time to live
-    private bool destroyed;                                             // are we marked as destroyed by a coin?
+    public bool destroyed;                                              // are we marked as destroyed by a coin or the collector?
     private float deathTimer;                                           // time since last attraction or merge
     private float distance;                                             // distance to player
     private Transform trans;                                            // transform that this script is attacked to

@@ -107,7 +107,7 @@ public class Stats : MonoBehaviour {
 					if(inventoryHandler.equipPanels [i].itemInSlot.type >= 10){ // ring or amulet
 						attackSpeedPercentBonus += inventoryHandler.equipPanels [i].itemInSlot.attackSpeedPercent + inventoryHandler.equipPanels [i].itemInSlot.bonus.attackSpeedPercent;
 					} else {
-						baseAttackTime  = currentAttackTime / (1 + inventoryHandler.equipPanels [i].itemInSlot.attackSpeedPercent + inventoryHandler.equipPanels [i].itemInSlot.bonus.attackSpeedPercent);
+						baseAttackTime  = baseAttackTime / (1 + inventoryHandler.equipPanels [i].itemInSlot.attackSpeedPercent + inventoryHandler.equipPanels [i].itemInSlot.bonus.attackSpeedPercent);
 					}
 					currentDamage += inventoryHandler.equipPanels [i].itemInSlot.dmg + inventoryHandler.equipPanels [i].itemInSlot.bonus.dmg;
 					currentMaxHealth += inventoryHandler.equipPanels [i].itemInSlot.health + inventoryHandler.equipPanels [i].itemInSlot.bonus.health;

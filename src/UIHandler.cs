@@ -119,7 +119,7 @@ public class UIHandler : MonoBehaviour
             staminaBarImage.enabled = false;
             staminaBarEnabled = false;
         }
-        if (stats.currentDashCost - (stats.currentMaxStamina / 20) < stats.currentStamina && staminaBarEnabled == false)
+        if (stats.currentDashCost + (stats.currentMaxStamina / 20) < stats.currentStamina && staminaBarEnabled == false)
         {
             staminaBarImage.enabled = true;
             staminaBarEnabled = true;

@@ -43,7 +43,7 @@ public class WaveSpawner : MonoBehaviour {
         if (secondsLeft < nextWaveTimeOut && bringItButton.interactable) {
             bringItButton.interactable = false;
         }
-        if (timeSinceWaveStart > nextWaveTimeOut && !bringItButton.interactable && !playerStats.underAtackInTheLastSecond && currentWave < waveCap) {
+        if (timeSinceWaveStart > nextWaveTimeOut && secondsLeft >= nextWaveTimeOut && !bringItButton.interactable && !playerStats.underAtackInTheLastSecond && currentWave < waveCap) {
             bringItButton.interactable = true;
         }
 

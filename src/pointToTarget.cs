@@ -11,7 +11,7 @@ public class pointToTarget : MonoBehaviour {
         this.transform.parent = GameObject.Find("player").transform;
         this.transform.localPosition = Vector3.up;
         meshRend = this.gameObject.GetComponent<MeshRenderer>();
-        material = meshRend.material;
+        material = meshRend.sharedMaterial;
     }
 
     void Update() {
