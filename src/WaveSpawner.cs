@@ -18,7 +18,7 @@ public class WaveSpawner : MonoBehaviour {
     private float timeSinceWaveStart = 10f;
     private int waveCap = 10;
     private Button bringItButton;
-    private bool thankayuWasShown = false;
+    private bool thankYouWasShown = false;
     public Transform exclamation;
     private List<int> exclaimedPods;
 
@@ -55,10 +55,10 @@ public class WaveSpawner : MonoBehaviour {
                 secondsUIText.text = string.Empty;
                 if (bringItButton.interactable)
                     bringItButton.interactable = false;
-                if (!thankayuWasShown) {
+                if (!thankYouWasShown) {
                     GameObject.Find("Canvas").transform.FindChild("ThankYouText").gameObject.SetActive(true);
                     GameObject.Find("Canvas").transform.FindChild("ThankYouCloseButton").gameObject.SetActive(true);
-                    thankayuWasShown = true;
+                    thankYouWasShown = true;
                 }
             }
         }
@@ -80,8 +80,8 @@ public class WaveSpawner : MonoBehaviour {
                 Transform t = (Transform)Instantiate(enemies[selectedTypeOfEnemy], pods[selectedPod].position, Quaternion.identity);
                 if (!exclaimedPods.Contains(selectedPod)) {
                     exclaimedPods.Add(selectedPod);
-                    Transform espressiva = (Transform)Instantiate(exclamation, pods[selectedPod].position, Quaternion.identity);
-                    espressiva.gameObject.GetComponent<pointToTarget>().target = t;
+                    Transform exclam = (Transform)Instantiate(exclamation, pods[selectedPod].position, Quaternion.identity);
+                    exclam.gameObject.GetComponent<pointToTarget>().target = t;
                 }
                 if (instantiatedCount > 4) {
                     selectedPod = UnityEngine.Random.Range(0, pods.Count);
