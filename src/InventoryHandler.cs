@@ -88,15 +88,15 @@ public class InventoryHandler : MonoBehaviour
 		instance = (Transform)Instantiate(obj, player.position, player.rotation);
 		instance.parent = player;
 		armatureInstance = instance.FindChild("Armature").GetComponentsInChildren<Transform>();
-		foreach(Transform activeInstanceOfWeaponPart in armatureInstance)
+		foreach(Transform armatureInstancePart in armatureInstance)
 		{
 			foreach(Transform playerArmaturePart in playerArmature)
 			{
-				if(activeInstanceOfWeaponPart.name == playerArmaturePart.name)
+				if(armatureInstancePart.name == playerArmaturePart.name)
 				{
-					activeInstanceOfWeaponPart.parent = playerArmaturePart;
-					activeInstanceOfWeaponPart.localPosition = Vector3.zero;
-					activeInstanceOfWeaponPart.localRotation = Quaternion.identity;
+					armatureInstancePart.parent = playerArmaturePart;
+					armatureInstancePart.localPosition = Vector3.zero;
+					armatureInstancePart.localRotation = Quaternion.identity;
 				}
 			}
 		}
@@ -323,13 +323,13 @@ public class InventoryHandler : MonoBehaviour
 		if(equipPanels[0].itemModel != null)
 		{
 			tempVector = equipPanels[0].itemModel.localPosition;
-			equipPanels[0].itemModel.parent = equipPanels[1].GetComponent<RectTransform>() as RectTransform;
+			equipPanels[0].itemModel.parent = equipPanels[1].GetComponent<RectTransform>();
 			equipPanels[0].itemModel.localPosition = tempVector;
 		}
 		if(equipPanels[1].itemModel != null)
 		{
 			tempVector = equipPanels[1].itemModel.localPosition;
-			equipPanels[1].itemModel.parent = equipPanels[0].GetComponent<RectTransform>() as RectTransform;
+			equipPanels[1].itemModel.parent = equipPanels[0].GetComponent<RectTransform>();
 			equipPanels[1].itemModel.localPosition = tempVector;
 		}
 		Transform tempTransform = equipPanels[0].itemModel;
@@ -344,7 +344,7 @@ public class InventoryHandler : MonoBehaviour
 		
 		for(int i=0; i < inventoryPanels.Length; i++)
 		{
-			tempPanels[i] = Instantiate(itemPanel) as RectTransform;
+			tempPanels[i] = Instantiate(itemPanel);
 			inventoryPanels[i] = tempPanels[i].GetComponent<DragScript>();	
 			inventoryPanels[i].GetComponent<RectTransform>().SetParent(charScreenRenderer.gameObject.transform.FindChild("Slots").GetComponent<RectTransform>());
 			inventoryPanels[i].GetComponent<RectTransform>().localRotation = Quaternion.identity;
@@ -360,7 +360,7 @@ public class InventoryHandler : MonoBehaviour
 		equipPanels = new DragScript[7];
 		for(int i = 0; i < equipPanels.Length; i++)
 		{
-			tempPanels[i] = Instantiate(itemPanel) as RectTransform;
+			tempPanels[i] = Instantiate(itemPanel);
 			equipPanels[i] = tempPanels[i].GetComponent<DragScript>();
 			equipPanels[i].GetComponent<RectTransform>().SetParent(charScreenRenderer.gameObject.transform.FindChild("equip").GetComponent<RectTransform>());
 			equipPanels[i].GetComponent<RectTransform>().localRotation = Quaternion.identity;
