@@ -68,7 +68,7 @@ public class Stats : MonoBehaviour {
 		uiHandler = GameObject.Find ("UIHandler").GetComponent<UIHandler> ();
 	}
 
-	// takes care of player stat changes twisk items etc
+	// takes care of player stat changes with items etc
 	public void RecalculateStats(){
 
 		shockwaveActive = false;
@@ -91,7 +91,7 @@ public class Stats : MonoBehaviour {
 		for (int i = 0; i < inventoryHandler.equipPanels.Length; i++) { // loop trough equipPanels  
 			if (i != 1) {
 
-				if ((inventoryHandler.equipPanels [i].itemInSlot.type != 0)) { // if there is an twisk item
+				if ((inventoryHandler.equipPanels [i].itemInSlot.type != 0)) { // if there is an item
 
 					if(inventoryHandler.equipPanels [i].itemInSlot.emitShockWave || inventoryHandler.equipPanels [i].itemInSlot.bonus.emitShockWave){
 						shockwaveActive = true;
