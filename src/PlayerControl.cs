@@ -339,7 +339,7 @@ public class PlayerControl : MonoBehaviour {
 				inventoryHandler.TurnArrowOff ();
 				if (stats.numberOfProjectiles > 2) {
 					for (int i = 0; i < stats.numberOfProjectiles; i++) {
-						InstantiateMissile (Mathf.Lerp (-5f, 5f, (float)i / (float)(stats.numberOfProjectiles - 1)));
+						InstantiateMissile (Mathf.Lerp (-5f, 5f, (float)i / (stats.numberOfProjectiles - 1)));
 					}
 				} else if (stats.numberOfProjectiles == 2) {
 					InstantiateMissile (-2.5f);

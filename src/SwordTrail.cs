@@ -89,8 +89,8 @@ public class SwordTrail : MonoBehaviour {
 		uv = new Vector2[numberOfCyclesToRender*2];
 		if(numberOfCyclesToRender > 1){
 			for (int i = 1; i <= numberOfCyclesToRender; i++) {
-				uv[i * 2 - 2] = new Vector2(Mathf.Lerp(0.95f, 0.05f, (float)i / (float)numberOfCyclesToRender), 0.95f);
-				uv[i * 2 - 1] = new Vector2(Mathf.Lerp(0.95f, 0.05f, (float)i / (float)numberOfCyclesToRender), 0.05f);
+				uv[i * 2 - 2] = new Vector2(Mathf.Lerp(0.95f, 0.05f, (float)i / numberOfCyclesToRender), 0.95f);
+				uv[i * 2 - 1] = new Vector2(Mathf.Lerp(0.95f, 0.05f, (float)i / numberOfCyclesToRender), 0.05f);
 			}
 		}
 		mesh.uv = uv;
